@@ -34,9 +34,8 @@ namespace DP_JSON
             for (int i = 1; i <= cnt_pg; i++)
             {
                 pos += 1024;
-                var Auxpos = String.Format("{0:X5}", pos);
                 var Num = String.Format("{0:x6}", i);
-                Response.Write("\tROM uint8_t MPFS_" + Num + "[] @0x" + Auxpos + " = {DATACHUNK" + Num + "};\n");
+                Response.Write("\tROM uint8_t MPFS_" + Num + "[] @0x" + String.Format("{0:X5}", pos) + " = {DATACHUNK" + Num + "};\n");
             }
             // Response.End stops the page here, so no Web Forms markup is appended to the listing.
             Response.Flush();
